@@ -187,12 +187,11 @@ public class dealer : MonoBehaviour
     {                      
         timer = 0;
         AItiemr = 0;
+        appleCount = waterMelonCount = bananaCount = 0;
         if (canUseBell)
         {
             z++;
             rightGetCard.SetActive(true);
-            // New cards are spawned without resetting the totals, so their counts add to the
-            // current round.
             Instantiate(Cards[Random.Range(0, cardSize)], left.position, Quaternion.identity);
             Instantiate(Cards[Random.Range(0, cardSize)], right.position, Quaternion.identity);
             LeftCardCount--;
@@ -231,6 +230,7 @@ public class dealer : MonoBehaviour
     {  
         timer = 0;
         AItiemr = 0;
+        appleCount = waterMelonCount = bananaCount = 0;
         if (canUseBell)
         {
             z++;
@@ -362,8 +362,8 @@ public class dealer : MonoBehaviour
         // Higher slider values make the computer faster: at 70, AIspeed is (100-70)/30 = 1 second
         // of timer before it may ring.
         AIspeed = (100 - AISlider.value)*1/30;
-        // At 70, AIwrongProbability is 30/500 = 0.06, giving a float range of 0 to about 1667 for
-        // the wrong-press roll. A slider value of 100 makes it zero and the division infinite.
+        // At 70, AIwrongProbability is 30/500 = 0.06, so the wrong-press roll is a 1 in 1666 chance
+        // each fixed step. A slider value of 100 makes it zero and the division infinite.
         AIwrongProbability = (100 - AISlider.value) *1/500;
     }
 
@@ -397,20 +397,20 @@ public class dealer : MonoBehaviour
             timer %= 3;
             AItiemr += 0.02f;
         }
-        if (timer >= 2.99f)
+        if (isPlay && timer >= 2.99f)
         {
             getCards();
         }
         // Fills the cooldown image from 0 to 1 as the deal timer advances.
         CDmask.fillAmount = timer / 2.99f * 1;
         // The computer presses the right bell once its timer reaches AIspeed: always when a total
-        // is five, otherwise only when a random roll comes up exactly zero.
-        if(AItiemr >= AIspeed -0.01f && canUseBell && isPVE)
+        // is five, otherwise on a 1 in (int)(100/AIwrongProbability) roll.
+        if(isPlay && AItiemr >= AIspeed -0.01f && canUseBell && isPVE)
         {
             RightBell();
             AItiemr = 0;
         }
-        else if(isPVE && AItiemr>= AIspeed - 0.01f && !canUseBell && Random.Range(0, 100/AIwrongProbability) == 0)
+        else if(isPlay && isPVE && AItiemr>= AIspeed - 0.01f && !canUseBell && Random.Range(0, (int)(100/AIwrongProbability)) == 0)
         {
             RightBell();
             AItiemr = 0;

@@ -69,9 +69,6 @@ namespace UnityEngine
 
 		// Leaves out max.
 		public static int Range(int min, int max) => random.Next(min, max);
-
-		// Takes in max.
-		public static float Range(float min, float max) => min + (max - min) * (float)(random.Next() / (double)(int.MaxValue - 1));
 	}
 
 	public static class Application
