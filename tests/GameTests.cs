@@ -210,7 +210,10 @@ public class GameTests
 				host.network.send(text);
 				var buffer = new byte[256];
 				server.ReceiveTimeout = 500;
-				Assert.Equal(text, text == "" ? (server.Poll(300_000, SelectMode.SelectRead) ? "closed" : "") : System.Text.Encoding.UTF8.GetString(buffer, 0, server.Receive(buffer)));
+				if (text == "")
+					Assert.False(server.Poll(300_000, SelectMode.SelectRead));
+				else
+					Assert.Equal(text, System.Text.Encoding.UTF8.GetString(buffer, 0, server.Receive(buffer)));
 			}
 		}
 		finally
