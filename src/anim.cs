@@ -73,12 +73,14 @@ public class anim : MonoBehaviour {
         gamePanel.SetActive(false);
         if (!dealer.Manager.isPVE)
         {
+            settingPanel.SetActive(true);
             settingPanelController.SetBool("isOpen", true);
 
         }
 
         else
         {
+            AIsettingPanel.SetActive(true);
             AIsettingPanelController.SetBool("isOpen", true);
 
         }

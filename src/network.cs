@@ -8,22 +8,27 @@ using UnityEngine;
 public class network : MonoBehaviour {
 	public string ipadr = "192.168.1.7";
 	private Socket socket;
+	private IAsyncResult connecting;
 	/// <summary>
 	/// Connects asynchronously; connectionCallBack finishes the connect and logs the result.
 	/// </summary>
 	public void connection() {
 		socket = new Socket(AddressFamily.InterNetwork,SocketType.Stream,ProtocolType.Tcp);
-		socket.BeginConnect(ipadr, 8888, new AsyncCallback(connectionCallBack), socket);
+		connecting = socket.BeginConnect(ipadr, 8888, new AsyncCallback(connectionCallBack), socket);
 	}
 	/// <summary>
-	/// Empty strings are skipped. The socket closes after one send, so each message needs a new
-	/// connection().
+	/// Empty strings are skipped. Waits for the connect that connection() began. The socket closes
+	/// after one send, so each message needs a new connection().
 	/// </summary>
 	public void send(string sendstr) {
 		if (sendstr != string.Empty) {
 			byte[] buffer = System.Text.Encoding.Default.GetBytes(sendstr);
-			socket.Send(buffer);
-			socket.Close();
+			connecting.AsyncWaitHandle.WaitOne();
+			try {
+				socket.Send(buffer);
+			} finally {
+				socket.Close();
+			}
 		}
 	}
 	public void connectionCallBack(IAsyncResult ar) {
@@ -33,6 +38,7 @@ public class network : MonoBehaviour {
 			print("连接成功！");
 		} catch (SocketException e) {
 			Debug.LogError("连接失败" + e.ToString());
+			socket.Close();
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -174,7 +173,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void PauseStopsTheDealsBackAndRetryLeaveIt()
+	public void PauseStopsTheDealsBackLeavesAndRetryReopensTheSettings()
 	{
 		Start();
 		a.openGamePanel();
@@ -190,13 +189,15 @@ public class GameTests
 			a.closePanel();
 			a.closeAIsettingPanel();
 			a.retry();
-			Assert.Equal((!computer, computer), (a.settingPanelController.GetBool("isOpen"), a.AIsettingPanelController.GetBool("isOpen")));
+			Assert.Equal((!computer, computer), (host.Shown(a.settingPanel), host.Shown(a.AIsettingPanel)));
 		}
 	}
 
 	[Fact]
 	public void FeedbackReachesAListenerAndAnEmptyTextIsNotSent()
 	{
+		// A name, not an address, so the connect waits for a lookup and is still going when send comes.
+		host.network.ipadr = "localhost";
 		var listener = new TcpListener(IPAddress.Loopback, 8888);
 		listener.Start();
 		try
@@ -204,10 +205,8 @@ public class GameTests
 			foreach (var text in new[] { "坏了 bug", "" })
 			{
 				host.network.connection();
-				using var server = listener.AcceptSocket();
-				for (int i = 0; i < 100 && !Engine.TakeLog().Contains("连接成功！"); i++)
-					Thread.Sleep(20);
 				host.network.send(text);
+				using var server = listener.AcceptSocket();
 				var buffer = new byte[256];
 				server.ReceiveTimeout = 500;
 				if (text == "")
