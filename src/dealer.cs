@@ -36,7 +36,7 @@ public class dealer : MonoBehaviour
     //AI混乱概率
     float AIwrongProbability;
     //AI计时器
-    float AItiemr;
+    float AItimer;
     //AI力量条
     public Slider AISlider;
     public AudioSource cardMusic;
@@ -160,7 +160,7 @@ public class dealer : MonoBehaviour
     {
         // Fruit totals are reset before the two cards spawn. Their Awake adds each card's counts,
         // so the five-check below sees only these two new cards.
-        AItiemr = 0;
+        AItimer = 0;
         cardMusic.Play();
         z++;
         LeftCardCount--;
@@ -186,7 +186,7 @@ public class dealer : MonoBehaviour
     public void RightBell()
     {                      
         timer = 0;
-        AItiemr = 0;
+        AItimer = 0;
         appleCount = waterMelonCount = bananaCount = 0;
         if (canUseBell)
         {
@@ -229,7 +229,7 @@ public class dealer : MonoBehaviour
     public void LeftBell()
     {  
         timer = 0;
-        AItiemr = 0;
+        AItimer = 0;
         appleCount = waterMelonCount = bananaCount = 0;
         if (canUseBell)
         {
@@ -395,7 +395,7 @@ public class dealer : MonoBehaviour
         {
             timer += 0.02f;
             timer %= 3;
-            AItiemr += 0.02f;
+            AItimer += 0.02f;
         }
         if (isPlay && timer >= 2.99f)
         {
@@ -405,15 +405,15 @@ public class dealer : MonoBehaviour
         CDmask.fillAmount = timer / 2.99f * 1;
         // The computer presses the right bell once its timer reaches AIspeed: always when a total
         // is five, otherwise on a 1 in (int)(100/AIwrongProbability) roll.
-        if(isPlay && AItiemr >= AIspeed -0.01f && canUseBell && isPVE)
+        if(isPlay && AItimer >= AIspeed -0.01f && canUseBell && isPVE)
         {
             RightBell();
-            AItiemr = 0;
+            AItimer = 0;
         }
-        else if(isPlay && isPVE && AItiemr>= AIspeed - 0.01f && !canUseBell && Random.Range(0, (int)(100/AIwrongProbability)) == 0)
+        else if(isPlay && isPVE && AItimer>= AIspeed - 0.01f && !canUseBell && Random.Range(0, (int)(100/AIwrongProbability)) == 0)
         {
             RightBell();
-            AItiemr = 0;
+            AItimer = 0;
         }
     }
 
