@@ -361,10 +361,10 @@ public class dealer : MonoBehaviour
         isPlay = true;
         // Higher slider values make the computer faster: at 70, AIspeed is (100-70)/30 = 1 second
         // of timer before it may ring.
-        AIspeed = (100 - AISlider.value)*1/30;
+        AIspeed = (100 - AISlider.value)/30;
         // At 70, AIwrongProbability is 30/500 = 0.06, so the wrong-press roll is a 1 in 1666 chance
         // each fixed step. A slider value of 100 makes it zero and the division infinite.
-        AIwrongProbability = (100 - AISlider.value) *1/500;
+        AIwrongProbability = (100 - AISlider.value)/500;
     }
 
     public void openAnimalCards(bool isOpen)
@@ -402,7 +402,7 @@ public class dealer : MonoBehaviour
             getCards();
         }
         // Fills the cooldown image from 0 to 1 as the deal timer advances.
-        CDmask.fillAmount = timer / 2.99f * 1;
+        CDmask.fillAmount = timer / 2.99f;
         // The computer presses the right bell once its timer reaches AIspeed: always when a total
         // is five, otherwise on a 1 in (int)(100/AIwrongProbability) roll.
         if(isPlay && AItimer >= AIspeed -0.01f && canUseBell && isPVE)
