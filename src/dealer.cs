@@ -5,13 +5,13 @@ using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
 //游戏管理器
+/// <summary>
+/// Game manager: deals cards, keeps both card totals, settles bell presses, runs the computer
+/// player and checks for the end of the game.
+/// </summary>
 public class dealer : MonoBehaviour
 {
     
-    /// <summary>
-    /// Game manager: deals cards, keeps both card totals, settles bell presses, runs the computer
-    /// player and checks for the end of the game.
-    /// </summary>
     public Image pinkButton;
 
     public Image whiteButton;
